@@ -48,7 +48,7 @@ namespace AppServer
                     }
                 }
             }
-            string texto = operacion + "(" + string.Join(", ", argumentos.SelectMany(a => a as object[] ?? new[] { a }))
+            string texto = operacion + "(" + string.Join(", ", argumentos.SelectMany(a => a as object[] ?? new[] { a ?? "null" }))
                 + ") usuario=" + this.usuario + " empresa=" + this.empresa;
             Console.WriteLine(texto);
             return texto;
