@@ -18,6 +18,11 @@ namespace AppServerBridge.Tests
             libre.Start();
             this.servidor = "localhost:" + ((IPEndPoint)libre.LocalEndpoint).Port;
             libre.Stop();
+            this.AbrirServidor();
+        }
+
+        private void AbrirServidor()
+        {
             this.host = AppServer.Servidor.Abrir("net.tcp://" + this.servidor + "/KRlHhada");
         }
 
@@ -163,7 +168,7 @@ namespace AppServerBridge.Tests
             {
                 Func<object> llamada = Llamadas(this.Conectar())[i];
                 this.host.Abort();
-                this.host = AppServer.Servidor.Abrir("net.tcp://" + this.servidor + "/KRlHhada");
+                this.AbrirServidor();
                 if (i < 3)
                 {
                     Assert.EndsWith("usuario=ana empresa=", (string)llamada());
