@@ -94,19 +94,9 @@ namespace AppServerBridge
                     return Result;
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                this.InicializaServer();
-                Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (Result == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return Result;
-                }
-
+                throw new COMException(ex.GetType().FullName + this.Message);
             }
             catch (Exception ex)
             {
@@ -345,13 +335,13 @@ namespace AppServerBridge
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -556,14 +546,9 @@ namespace AppServerBridge
                 pDataOUT = miDataOUT;
                 return miRetorno;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                this.InicializaServer();
-                Object[] miDataIN = (object[])pDataIN;
-                Object[] miDataOUT;
-                int miRetorno = com.EjecutarSQL(miDataIN, out miDataOUT, out pStError);
-                pDataOUT = miDataOUT;
-                return miRetorno;
+                throw new COMException(ex.GetType().FullName + "  " + this.Message);
             }
             catch (Exception ex)
             {

@@ -56,6 +56,9 @@ namespace AppServerBridge.Tests
 
             Assert.Equal(1, cliente.ProgramLogin(new object[] { "", "clave" }, out datos, out error));
             Assert.Equal("Usuario o clave vacíos", error);
+
+            this.host.Abort();
+            Assert.Equal(1, cliente.ProgramLogin(new object[] { "ana", "clave" }, out datos, out error));
         }
 
         [Fact]
@@ -125,7 +128,8 @@ namespace AppServerBridge.Tests
             Assert.Equal("Sentencia SQL vacía", error);
         }
 
-        // Every forwarded call; the first three retry after a lost session and return the server's answer.
+        // Every forwarded call; on Mono a lost session shows as a timeout, after which only the read
+        // AS_GetRecords (the second) is sent again; a write may already have been applied.
         private static Func<object>[] Llamadas(AppServerComClient cliente)
         {
             object salida = null;
@@ -169,7 +173,7 @@ namespace AppServerBridge.Tests
                 Func<object> llamada = Llamadas(this.Conectar())[i];
                 this.host.Abort();
                 this.AbrirServidor();
-                if (i < 3)
+                if (i == 1)
                 {
                     Assert.EndsWith("usuario=ana empresa=", (string)llamada());
                 }
