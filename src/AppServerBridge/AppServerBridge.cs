@@ -9,7 +9,7 @@ namespace AppServerBridge
     [Guid("8B72071D-254A-4040-911E-018A4C5D426D")]
     public interface IAppServerComClient
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String pStServidor, String pStServicio);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
 
@@ -37,8 +37,8 @@ namespace AppServerBridge
         private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
-        private String g_valueA;
-        private String g_valueB;
+        private String g_servidor;
+        private String g_servicio;
 
 
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
@@ -50,7 +50,7 @@ namespace AppServerBridge
 
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_servidor, g_servicio);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -557,11 +557,11 @@ namespace AppServerBridge
 
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            this.com = new ServiceWrapper<ServiceReference.IAppServerService>(valueA, valueB).Channel;           
+            g_servidor = pStServidor;
+            g_servicio = pStServicio;
+            this.com = new ServiceWrapper<ServiceReference.IAppServerService>(pStServidor, pStServicio).Channel;           
 
         }
 

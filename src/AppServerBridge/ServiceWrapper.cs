@@ -6,10 +6,10 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string servicio)
         {
             this.Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + "/" + valueB)).CreateChannel();
+                new EndpointAddress("net.tcp://" + servidor + "/" + servicio)).CreateChannel();
         }
     }
 }
