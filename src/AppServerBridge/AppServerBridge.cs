@@ -119,7 +119,7 @@ namespace AppServerBridge
 
             object[] miParam;
 
-            if ((Params is object[])&&(!(Params is DBNull)))
+            if (Params is object[])
                 miParam = (object[])Params;
             else {
                 miParam = new object[1];
@@ -474,8 +474,7 @@ namespace AppServerBridge
             try
             {
                 Object[] miDataIN = (object[])pDataIN;
-                int miResult = com.GenerarRMT(miDataIN);
-                return miResult;
+                return com.GenerarRMT(miDataIN);
             }
             catch (FaultException ex)
             {
